@@ -1,0 +1,7 @@
+namespace PirateKings.Framework.DataTypes.MiniGames
+{
+    public enum MiniGameNameType
+    {
+        EasterPickUntilFail
+    }
+}

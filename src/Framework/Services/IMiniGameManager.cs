@@ -1,0 +1,19 @@
+using RSG;
+using PirateKings.Framework.DataTypes.MiniGames;
+using PirateKings.Framework.DataTypes.MiniGames.PickUntilFail;
+using PirateKings.Framework.ScriptableObjectTypes;
+
+namespace PirateKings.Framework.Services
+{
+    public interface IMiniGameManager
+    {
+        MiniGamePickUntilFailData PickUntilFailData { get; }
+        void PlayMiniGameTeaser(MiniGameNameType miniGameType);
+        void StartMiniGame(MiniGameNameType miniGameType, SpinWheelResponse spinResponse);
+        void StartMiniGame(MiniGameNameType miniGameType, LoginResponse loginResponse);
+        void SetPickUntilFailData(global::Web_Service.ServerObjects.DataObjects.MiniGamePickUntilFailInfo data);
+        void SetPickUntilFailData(MiniGamePickUntilFailMockData mockData);
+        IPromise LoadMiniGame(MiniGameNameType miniGameType);
+        IPromise UnloadMiniGame(MiniGameNameType miniGameType);
+    }
+}
