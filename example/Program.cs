@@ -151,17 +151,17 @@ namespace Example
             Print("   {0}: teaser running {1}, round running {2}", moment, game.MiniGameManager.IsMiniGameTeaserRunning, game.MiniGameManager.IsMiniGameRunning);
         }
 
-        private static PremiumItem Item(string id, string externalId, long amount, int priceTier)
+        public static PremiumItem Item(string id, string externalId, long amount, int priceTier)
         {
             return new PremiumItem { ID = id, ExternalId = externalId, Amount = amount, PriceTier = priceTier };
         }
 
-        private static ClientPremiumPackage Package(params PremiumItem[] items)
+        public static ClientPremiumPackage Package(params PremiumItem[] items)
         {
             return new ClientPremiumPackage { Items = items.ToList() };
         }
 
-        private static TransactionProduct Purchase(string productId, string transactionId)
+        public static TransactionProduct Purchase(string productId, string transactionId)
         {
             return new TransactionProduct { ProductId = productId, ExtraInfo = transactionId, ReceiptData = "receipt-" + transactionId, ReceiptSignature = "signature" };
         }
