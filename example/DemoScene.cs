@@ -1,3 +1,4 @@
+using System.Linq;
 using PirateKings;
 using PirateKings.Assets.Scripts.Framework.Services;
 using PirateKings.Assets.Scripts.Framework.Views.Popups;
@@ -74,13 +75,10 @@ namespace Example
             SceneSerialization.SetField(scene.Bootstrap, "_guiRaycastServiceData", guiRaycastServiceData);
 
             // The popups and the blast camera stay inactive until the round shows them.
-            foreach (Component component in new Component[] { scene.EnterMiniGameAnimator, scene.LeavesAnimator, scene.BlastParticleSystem, scene.BalanceText, scene.RewardText, scene.FxManager, scene.Bootstrap })
+            Component[] activated = { scene.EnterMiniGameAnimator, scene.LeavesAnimator, scene.BlastParticleSystem, scene.BalanceText, scene.RewardText, scene.FxManager, scene.Bootstrap };
+            foreach (Component component in scene.Raycasters.Concat(activated))
             {
                 component.gameObject.SetActive(true);
-            }
-            foreach (GraphicRaycaster raycaster in scene.Raycasters)
-            {
-                raycaster.gameObject.SetActive(true);
             }
             return scene;
         }

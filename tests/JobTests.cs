@@ -40,6 +40,18 @@ namespace Game.Tests
             return verificationResult;
         }
 
+        /// <summary>
+        /// A scene whose shop sells one cash item, with the server's transaction "tx-1" started
+        /// for it.
+        /// </summary>
+        public static GameBootstrap LoadWithCashTransaction()
+        {
+            GameBootstrap game = DemoScene.Load().Bootstrap;
+            game.PremiumItemsHandler.Initialize(new LoginResponse { CashStorePremiumPackage = Program.Package(Program.Item("cash", "ext_cash", 100, 7)) });
+            JellyServiceLocator.PirateKingsShop.AddTransaction("cash", "tx-1");
+            return game;
+        }
+
         [Fact]
         public void PremiumItemsComeFromLoginAndPromoBundles()
         {
@@ -79,9 +91,7 @@ namespace Game.Tests
         [Fact]
         public void OnePurchaseVerifiedByTheServerReportsItsPriceTier()
         {
-            GameBootstrap game = DemoScene.Load().Bootstrap;
-            game.PremiumItemsHandler.Initialize(new LoginResponse { CashStorePremiumPackage = Program.Package(Program.Item("cash", "ext_cash", 100, 7)) });
-            JellyServiceLocator.PirateKingsShop.AddTransaction("cash", "tx-1");
+            GameBootstrap game = LoadWithCashTransaction();
             JellyServiceLocator.CkmClient.ValidationResponseCode = TransactionResponseCodeType.OK;
 
             VerificationResult result = VerifyOne(game, Program.Purchase("ext_cash", "tx-1"));
@@ -93,9 +103,7 @@ namespace Game.Tests
         [Fact]
         public void SeveralPurchasesAreVerifiedInOrder()
         {
-            GameBootstrap game = DemoScene.Load().Bootstrap;
-            game.PremiumItemsHandler.Initialize(new LoginResponse { CashStorePremiumPackage = Program.Package(Program.Item("cash", "ext_cash", 100, 7)) });
-            JellyServiceLocator.PirateKingsShop.AddTransaction("cash", "tx-1");
+            GameBootstrap game = LoadWithCashTransaction();
             JellyServiceLocator.CkmClient.ValidationResponseCode = TransactionResponseCodeType.OK;
             List<VerificationResult> results = null;
 

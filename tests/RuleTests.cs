@@ -81,9 +81,7 @@ namespace Game.Tests
         [Fact]
         public void PurchaseVerificationFollowsTheServersAnswer()
         {
-            GameBootstrap game = DemoScene.Load().Bootstrap;
-            game.PremiumItemsHandler.Initialize(new LoginResponse { CashStorePremiumPackage = Program.Package(Program.Item("cash", "ext_cash", 100, 7)) });
-            JellyServiceLocator.PirateKingsShop.AddTransaction("cash", "tx-1");
+            GameBootstrap game = JobTests.LoadWithCashTransaction();
 
             Assert.Equal(PurchaseProgressStateType.VerificationFailed, JobTests.VerifyOne(game, Program.Purchase("ext_cash", "tx-1")).VerificationState);
             JellyServiceLocator.CkmClient.ValidationResponseCode = TransactionResponseCodeType.ReceiptAlreadyUsed;
