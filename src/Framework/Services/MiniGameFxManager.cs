@@ -25,7 +25,7 @@ namespace PirateKings.Framework.Services
         private const string TEASER_MINI_GAME_TRIGGER_NAME = "TeaseMiniGame";
         private const string COVER_LEAVES_TRIGGER_NAME = "CoverLeaves";
         private const string UNCOVER_LEAVES_TRIGGER_NAME = "UncoverLeaves";
-        private const string LEAVES_COVERED_TRIGGER_NAME = "Leaves Covered";
+        private const string LEAVES_COVERED_STATE = "Leaves Covered";
         private const string ENTER_MINI_GAME_STATE = "EnterMiniGameState";
         private const string TEASER_STATE = "TeaserState";
         private const string COVER_LEAVES_STATE = "CoverLeavesState";
@@ -134,7 +134,7 @@ namespace PirateKings.Framework.Services
         /// </summary>
         public void CoverLeavesInstantly()
         {
-            _leavesAnimator.Play(LEAVES_COVERED_TRIGGER_NAME);
+            _leavesAnimator.Play(LEAVES_COVERED_STATE);
         }
 
         /// <summary>
