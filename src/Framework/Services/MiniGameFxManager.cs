@@ -8,7 +8,7 @@ using PirateKings.Framework.Signals.MiniGames;
 using PirateKings.Utils;
 using Experiments.PirateKings.Animation;
 
-using CoroutineServiceOwner = JellyTools.JellyServiceLocator;
+using JellyTools;
 using PirateKings;
 
 namespace PirateKings.Framework.Services
@@ -144,7 +144,7 @@ namespace PirateKings.Framework.Services
         public IPromise PlayBlast()
         {
             var promise = new Promise();
-            ICoroutineService coroutineService = CoroutineServiceOwner.CoroutineService;
+            ICoroutineService coroutineService = JellyServiceLocator.CoroutineService;
             _blastParticleSystem.Play();
             JellySingletonHolder<AudioManager, AudioManager>.Instance.PlayFX(AudioManager.SoundFXType.EasterMiniGameBombExplosion);
             coroutineService.WaitFor(() =>
