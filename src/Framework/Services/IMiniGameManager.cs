@@ -2,6 +2,7 @@ using RSG;
 using PirateKings.Framework.DataTypes.MiniGames;
 using PirateKings.Framework.DataTypes.MiniGames.PickUntilFail;
 using PirateKings.Framework.ScriptableObjectTypes;
+using Web_Service.ServerObjects.DataObjects;
 
 namespace PirateKings.Framework.Services
 {
@@ -11,7 +12,7 @@ namespace PirateKings.Framework.Services
         void PlayMiniGameTeaser(MiniGameNameType miniGameType);
         void StartMiniGame(MiniGameNameType miniGameType, SpinWheelResponse spinResponse);
         void StartMiniGame(MiniGameNameType miniGameType, LoginResponse loginResponse);
-        void SetPickUntilFailData(global::Web_Service.ServerObjects.DataObjects.MiniGamePickUntilFailInfo data);
+        void SetPickUntilFailData(MiniGamePickUntilFailInfo data);
         void SetPickUntilFailData(MiniGamePickUntilFailMockData mockData);
         IPromise LoadMiniGame(MiniGameNameType miniGameType);
         IPromise UnloadMiniGame(MiniGameNameType miniGameType);

@@ -10,6 +10,7 @@ using PirateKings.Framework.DataTypes.MiniGames;
 using PirateKings.Framework.DataTypes.MiniGames.PickUntilFail;
 using PirateKings.Framework.Signals.MiniGames;
 using PirateKings.Framework.ScriptableObjectTypes;
+using Web_Service.ServerObjects.DataObjects;
 
 namespace PirateKings.Framework.Services
 {
@@ -128,7 +129,7 @@ namespace PirateKings.Framework.Services
 
         public MiniGamePickUntilFailData PickUntilFailData { get; private set; }
 
-        public void SetPickUntilFailData(global::Web_Service.ServerObjects.DataObjects.MiniGamePickUntilFailInfo data)
+        public void SetPickUntilFailData(MiniGamePickUntilFailInfo data)
         {
             PickUntilFailData = new MiniGamePickUntilFailData(data);
         }
