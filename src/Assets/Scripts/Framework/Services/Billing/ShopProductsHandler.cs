@@ -77,9 +77,8 @@ namespace PirateKings.Assets.Scripts.Framework.Services.Billing
 
         public bool DoesShopProductExist(string externalId)
         {
-            bool exists = !externalId.IsNullOrEmpty() &&
-                          _storeApprovedProducts.ContainsKey(externalId);
-            return exists;
+            return !externalId.IsNullOrEmpty() &&
+                   _storeApprovedProducts.ContainsKey(externalId);
         }
 
         private void OnProductListUpdated(ProductListUpdatedEventArgs productListUpdatedEventArgs)

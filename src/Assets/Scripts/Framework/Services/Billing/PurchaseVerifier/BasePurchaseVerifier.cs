@@ -109,10 +109,9 @@ namespace PirateKings.Assets.Scripts.Framework.Services.Billing.PurchaseVerifier
                 OnPremiumItemNotFound(wasVerifiedPromise, transactionProduct);
                 return;
             }
-            TriggeredPremiumStoreSaleType premiumStoreSaleType = premiumItem.SaleType;
             ValidateStorePurcahseRequest validateStorePurchaseRequest =
                 new ValidateStorePurcahseRequest(transactionProduct.ProductId, premiumItem.ID,
-                    transactionProduct.ReceiptData, transactionProduct.ReceiptSignature, premiumStoreSaleType,
+                    transactionProduct.ReceiptData, transactionProduct.ReceiptSignature, premiumItem.SaleType,
                     transactionProduct.ExtraInfo,
                     response => { OnServerPurchaseValidationResponse(transactionProduct, response, wasVerifiedPromise); });
             JellyServiceLocator.CkmClient.ValidateStorePurchase(validateStorePurchaseRequest);
@@ -236,8 +235,7 @@ namespace PirateKings.Assets.Scripts.Framework.Services.Billing.PurchaseVerifier
             // Tiers of 0 or less are logged as errors and not reported to tracking.
             if (priceTier > 0)
             {
-                UserTrackingManager userTrackingManager = JellyServiceLocator.UserTrackingManager;
-                userTrackingManager.ReportInAppPurchase(priceTier.ToString());
+                JellyServiceLocator.UserTrackingManager.ReportInAppPurchase(priceTier.ToString());
                 Debugger.Log(String.Format("<BILLING> ReportInAppPurchase - price tier: {0} <BILLING>", priceTier));
             }
             else
