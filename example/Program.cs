@@ -28,7 +28,7 @@ namespace Example
             DemoScene scene = DemoScene.Load();
             GameBootstrap game = scene.Bootstrap;
 
-            Print("1. Premium items");
+            Print("Premium items");
             game.PromoService.SourceDataPopupA = new PromoPopupSourceData
             {
                 PromoPopupBundleOffer = new PromoPopupBundlePremiumPackage { IsValid = true, ExternalId = "com.game.promo_bundle", PremiumItemID = "promo_bundle", PriceTier = 8 }
@@ -44,7 +44,7 @@ namespace Example
             PremiumItem spins = game.PremiumItemsHandler.GetPremiumItemByInternalId("spins_1");
             Print("   spins_1: {0} x{1}, {2}, tier {3}", spins.Type, spins.Amount, spins.ExternalId, spins.PriceTier);
 
-            Print("2. Store prices");
+            Print("Store prices");
             game.BillingManager.OnStoreProductListAnswered(true, new List<StoreProductDetails>
             {
                 new StoreProductDetails { ProductId = "com.game.cash_1", Price = "4.99", PriceCurrencyCode = "EUR" },
@@ -55,24 +55,24 @@ namespace Example
                 Print("   {0}: {1} {2}", externalId, game.ShopProductsHandler.GetFormattedPriceForProduct(externalId), game.ShopProductsHandler.GetCurrencyCodeForProduct(externalId));
             }
 
-            Print("3. Verify one purchase");
+            Print("Verify one purchase");
             JellyServiceLocator.PirateKingsShop.AddTransaction("cash_1", "tx-1001");
             TransactionProduct recorded = Purchase("com.game.cash_1", "tx-1001");
             TransactionProduct unknown = Purchase("com.game.cash_2", "tx-9999");
             game.PurchaseVerifier.Verify(recorded, result => Print("   tx-1001: {0}", result.VerificationState));
             game.PurchaseVerifier.Verify(unknown, result => Print("   tx-9999: {0}", result.VerificationState));
 
-            Print("4. Verify several purchases");
+            Print("Verify several purchases");
             game.PurchaseVerifier.VerifyMultiple(new List<TransactionProduct> { recorded, unknown }, results =>
                 Print("   {0}", string.Join(", ", results.Select(r => r.TransactionProduct.ExtraInfo + ": " + r.VerificationState))));
 
-            Print("5. Input on canvas groups {0}", string.Join(", ", DemoScene.RAYCASTER_GROUPS));
+            Print("Input on canvas groups {0}", string.Join(", ", DemoScene.RAYCASTER_GROUPS));
             game.GuiRaycastService.DisableGuiRaycastGroup(GuiRaycastGroup.MiniGame);
             Print("   MiniGame off: {0}", string.Join(", ", scene.Raycasters.Select(r => r.enabled)));
             game.GuiRaycastService.EnableAllGuiRaycastGroups();
             Print("   all on: {0}", string.Join(", ", scene.Raycasters.Select(r => r.enabled)));
 
-            Print("6. Bonus round state");
+            Print("Bonus round state");
             MiniGameManagerState(game, "start");
             game.MiniGameManager.PlayMiniGameTeaser(MiniGameNameType.EasterPickUntilFail);
             MiniGameManagerState(game, "teaser");
@@ -88,16 +88,16 @@ namespace Example
             game.MiniGameManager.EndMiniGamePickUntilFailSignal.Dispatch();
             MiniGameManagerState(game, "ended");
 
-            Print("7. Bonus round scene");
+            Print("Bonus round scene");
             game.MiniGameManager.LoadMiniGame(MiniGameNameType.EasterPickUntilFail)
                 .Then(() => Print("   loaded: scene 6 loaded = {0}", SceneManager.GetSceneByBuildIndex(6).isLoaded));
             game.MiniGameManager.UnloadMiniGame(MiniGameNameType.EasterPickUntilFail)
                 .Then(() => Print("   unloaded: scene 6 loaded = {0}", SceneManager.GetSceneByBuildIndex(6).isLoaded));
 
-            Print("8. Bonus round animations");
+            Print("Bonus round animations");
             MiniGameFxManagerAnimations(scene);
 
-            Print("9. Bonus round popups");
+            Print("Bonus round popups");
             scene.FxManager.ShowMiniGameStartPopup().Then(() => Print("   start popup closed"));
             Print("   start popup shown: {0}", scene.StartPopup.gameObject.activeSelf);
             scene.StartPopup.OnButtonClicked();
