@@ -43,7 +43,7 @@ namespace PirateKings.Assets.Scripts.Framework.Services.Billing.PurchaseVerifier
         {
             Debugger.Log(String.Format("<BILLING>Started Multiple verification for {0} products <BILLING>", transactionProduct.Count));
             // Each product is verified on its own promise; All waits for every one of them.
-            IPromise<VerificationResult>[] promises = transactionProduct.Select(InternalVerify).ToArray();
+            IPromise<VerificationResult>[] promises = transactionProduct.Select<TransactionProduct, IPromise<VerificationResult>>(InternalVerify).ToArray();
             Promise<VerificationResult>.All(promises)
                 .Then(results =>
                 {
