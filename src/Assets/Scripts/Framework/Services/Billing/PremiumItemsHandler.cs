@@ -41,7 +41,8 @@ namespace PirateKings.Assets.Scripts.Framework.Services.Billing
             // Returns null for a null or empty id and for an id never added, so callers must
             // handle a missing item.
             bool doesPremiumItemExist = !internalId.IsNullOrEmpty() && _premiumItemsByInternalId.ContainsKey(internalId);
-            return doesPremiumItemExist ? _premiumItemsByInternalId[internalId] : null;
+            PremiumItem premiumItem = doesPremiumItemExist ? _premiumItemsByInternalId[internalId] : null;
+            return premiumItem;
         }
 
         private void AddAllPremiumItems(LoginResponse loginResponse)

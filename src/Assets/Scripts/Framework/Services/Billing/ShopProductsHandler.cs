@@ -77,8 +77,9 @@ namespace PirateKings.Assets.Scripts.Framework.Services.Billing
 
         public bool DoesShopProductExist(string externalId)
         {
-            return !externalId.IsNullOrEmpty() &&
-                   _storeApprovedProducts.ContainsKey(externalId);
+            bool exists = !externalId.IsNullOrEmpty() &&
+                          _storeApprovedProducts.ContainsKey(externalId);
+            return exists;
         }
 
         private void OnProductListUpdated(ProductListUpdatedEventArgs productListUpdatedEventArgs)

@@ -109,9 +109,10 @@ namespace PirateKings.Assets.Scripts.Framework.Services.Billing.PurchaseVerifier
                 OnPremiumItemNotFound(wasVerifiedPromise, transactionProduct);
                 return;
             }
+            TriggeredPremiumStoreSaleType premiumStoreSaleType = premiumItem.SaleType;
             ValidateStorePurcahseRequest validateStorePurchaseRequest =
                 new ValidateStorePurcahseRequest(transactionProduct.ProductId, premiumItem.ID,
-                    transactionProduct.ReceiptData, transactionProduct.ReceiptSignature, premiumItem.SaleType,
+                    transactionProduct.ReceiptData, transactionProduct.ReceiptSignature, premiumStoreSaleType,
                     transactionProduct.ExtraInfo,
                     response => { OnServerPurchaseValidationResponse(transactionProduct, response, wasVerifiedPromise); });
             JellyServiceLocator.CkmClient.ValidateStorePurchase(validateStorePurchaseRequest);
@@ -235,7 +236,8 @@ namespace PirateKings.Assets.Scripts.Framework.Services.Billing.PurchaseVerifier
             // Tiers of 0 or less are logged as errors and not reported to tracking.
             if (priceTier > 0)
             {
-                JellyServiceLocator.UserTrackingManager.ReportInAppPurchase(priceTier.ToString());
+                UserTrackingManager userTrackingManager = JellyServiceLocator.UserTrackingManager;
+                userTrackingManager.ReportInAppPurchase(priceTier.ToString());
                 Debugger.Log(String.Format("<BILLING> ReportInAppPurchase - price tier: {0} <BILLING>", priceTier));
             }
             else
